@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Screen container: on Awake it stretches its RectTransform to fill the parent by zeroing both
+/// offsets.
+/// </summary>
+public class menu : MonoBehaviour {
+    private Animator _anim;
+    private CanvasGroup _canvasGroup;
+    public void Awake()
+    {
+        _anim = GetComponent<Animator>();
+        _canvasGroup = GetComponent<CanvasGroup>();
+
+        RectTransform rt =
+        GetComponent<RectTransform>(); rt.offsetMin = rt.offsetMax = new Vector2(0, 0);
+        
+    }
+
+    public void Update()
+    {
+        
+    }
+}

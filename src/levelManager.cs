@@ -232,7 +232,7 @@ public class levelManager : MonoBehaviour
         plyr.GetComponent<SpriteRenderer>().enabled = true;
         // Speed penalty after losing a life, floored at 10. Example: moveSpeed 25 becomes 17;
         // moveSpeed 15 becomes 10.
-        plyr.isSpeed = plyr.moveSpeed - 6 < 10 ? 10 : plyr.moveSpeed -8;
+        plyr.isSpeed = plyr.moveSpeed - 8 < 10 ? 10 : plyr.moveSpeed -8;
         plyr.moveSpeed = plyr.isSpeed;
         // Shown speed is always the internal speed times 5.
         _speedTxt.text = (plyr.isSpeed * 5).ToString();

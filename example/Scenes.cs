@@ -126,7 +126,8 @@ public static class Scenes
         // The spawners ride with the camera; the pools are made first, as the scene file lists them.
         var hurdleFx = Fx("HurdleFX");
         Add<spawner>(Make("spawner", cam.transform, new Vector3(0, -5, 10)),
-            "_hrdls", new[] { Hurdle(hurdleFx, true), Hurdle(hurdleFx, false) }, "_hrdlMinTime", 3f, "_hrdlMaxTime", 6f,
+            "_hrdls", new[] { Hurdle(hurdleFx, true), Hurdle(hurdleFx, false), Hurdle(hurdleFx, false), Hurdle(hurdleFx, false) },
+            "_hrdlMinTime", 1f, "_hrdlMaxTime", 2f,
             "_items", new[] { Pickup("Invincibility", false), Pickup("Magnet", true) }, "_itemMinTime", 6f, "_itemMaxTime", 12f,
             "_prefsT", Platforms(5), "_prefsM", Platforms(5, "Dropable"), "_prefsB", Platforms(7),
             "_rateT", 0.5f, "_rateM", 0.5f, "_OffsetB", -3f, "_rayCol", (LayerMask)(1 << platformLayer),

@@ -369,8 +369,9 @@ class ColorHSV
             return new Color(v, v, v, a);
         }
  
-        // Hue split into one of six 60° sectors plus fraction f, e.g. h 90 gives sector 1, f 0.5.
-        float varH = h / 60;
+        // Hue split into one of six 60° sectors plus fraction f, e.g. h 90 gives sector 1, f 0.5;
+        // hue 360 wraps to sector 0.
+        float varH = h / 60 % 6;
         int varI = (int) Mathf.Floor(varH);
  
         float f = varH - varI;
@@ -407,7 +408,6 @@ class ColorHSV
                 color.g = p;
                 color.b = v;
                 break;
-            // Also catches hue 360, which floors to sector 6.
             default: // case 5: 
                 color.r = v;
                 color.g = p;

@@ -28,7 +28,6 @@ namespace UnityEngine
             Physics2D.ignored.Clear();
             Purchasing.Store.owned.Clear();
             errors.Clear();
-            objects = new List<GameObject>();
             Time.now = fixedTime = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
@@ -62,6 +61,8 @@ namespace UnityEngine
         {
             activeScene = pending;
             pending = -1;
+            // The old scene's scripts get OnDisable as they are unloaded.
+            foreach (var b in Live()) b.Deactivate();
             objects = new List<GameObject>();
             building = true;
             scenes[activeScene]();

@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static string persistentDataPath
         {
-            get => _dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "runner");
+            get => Directory.CreateDirectory(_dataPath ??= Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "runner")).FullName;
             set => _dataPath = value;
         }
 

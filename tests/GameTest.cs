@@ -56,7 +56,7 @@ public abstract class GameTest : IDisposable
     // A pooled object brought out next to the player, as a spawner would.
     protected static GameObject Place(string name, float ahead = 1)
     {
-        var o = EngineHost.sceneObjects.First(g => g.name == name && !g.activeSelf);
+        var o = EngineHost.sceneObjects.Where(g => g.name == name).OrderBy(g => g.activeSelf).First();
         o.transform.position = Player.transform.position + Vector3.right * ahead;
         o.SetActive(true);
         return o;

@@ -53,7 +53,7 @@ public class LevelTests : GameTest
         Player.rb.velocity = Vector2.zero;
         Run("swipe up");
         Assert.Equal(0, Player.rb.velocity.y);
-        Run("hit Platform");
+        Commands.Touch(Player.gameObject, EngineHost.sceneObjects.First(o => o.name == "Platform" && o.CompareTag("Untagged")));
         Run("swipe up");
         Assert.Equal(jump, Player.rb.velocity.y);
 
@@ -131,7 +131,8 @@ public class LevelTests : GameTest
         });
         Assert.Equal(new[] { true, true, true, false }, shown);
 
-        // Each hurdle and item is checked in the frame it appears.
+        // Each hurdle and item is checked in the frame it appears; the lane probe is a frame old, so a
+        // frame's travel (0.5) is allowed.
         var seen = new System.Collections.Generic.HashSet<GameObject>();
         int hurdles = 0, items = 0;
         for (int i = 0; i < 60 * 40; i++)
@@ -141,8 +142,8 @@ public class LevelTests : GameTest
             {
                 if (!o.activeSelf) seen.Remove(o);
                 else if (!seen.Add(o)) continue;
-                else if (o.name == "Hurdle" && ++hurdles > 0) Assert.True(Over(o, 0.26f, 0.01f));
-                else if (++items > 0) Assert.True(Over(o, 0.26f, 0.01f) || Over(o, 0, 0.2f));
+                else if (o.name == "Hurdle" && ++hurdles > 0) Assert.True(Over(o, 0.26f, 0.5f));
+                else if (++items > 0) Assert.True(Over(o, 0.26f, 0.5f) || Over(o, 0, 0.2f));
             }
         }
         Assert.True(hurdles > 0 && items > 0);

@@ -28,8 +28,8 @@ public class platformClr : MonoBehaviour
         if(_childTform == null || _childTform.Length == 0) { return; }
         for(int index = 0; index < _childTform.Length; index++)
         {
-            // Saves each child's starting local position, which OnDisable restores before reuse.
-            _pos[index] = _childTform[index].localPosition;
+            // Saves each child's starting world position, which OnDisable restores before reuse.
+            _pos[index] = _childTform[index].position;
         }
 
 
@@ -53,7 +53,7 @@ public class platformClr : MonoBehaviour
 
         for (int index = 0; index < _childTform.Length; index++)
         {
-            _childTform[index].localPosition = _pos[index];
+            _childTform[index].position = _pos[index];
             SpriteRenderer _spc = _childTform[index].GetComponent<SpriteRenderer>();
             if (_spc == null) { continue; }
             _spc.color = _color[_index];

@@ -109,9 +109,6 @@ public class LevelTests : GameTest
         Assert.Equal(blockValues[Array.IndexOf(Field<Color[]>(platform.GetComponent<platformClr>(), "_color"), colour)], block.addBlocks);
     }
 
-    static bool Over(GameObject o, float drop, float radius) =>
-        Physics2D.OverlapCircle(o.transform.position - Vector3.up * drop, radius, 1 << Scenes.platformLayer);
-
     [Fact]
     public void Spawners_fill_empty_lanes_and_put_hurdles_and_items_on_ground()
     {
@@ -131,22 +128,30 @@ public class LevelTests : GameTest
         });
         Assert.Equal(new[] { true, true, true, false }, shown);
 
-        // Each hurdle and item is checked in the frame it appears; the lane probe is a frame old, so a
-        // frame's travel (0.5) is allowed.
+        // The spawner's hurdles and items, checked in the frame they appear; its lane probe is a frame
+        // old, so a frame's travel (0.5) is allowed.
         var seen = new System.Collections.Generic.HashSet<GameObject>();
-        int hurdles = 0, items = 0;
+        int appeared = 0;
+        var pool = Field<GameObject[]>(Find<spawner>(), "_hrdls").Concat(Field<GameObject[]>(Find<spawner>(), "_items")).ToList();
         for (int i = 0; i < 60 * 40; i++)
         {
             EngineHost.Step();
-            foreach (var o in EngineHost.sceneObjects.Where(o => o.name == "Hurdle" || o.name == "Invincibility" || o.name == "Magnet").ToList())
-            {
-                if (!o.activeSelf) seen.Remove(o);
-                else if (!seen.Add(o)) continue;
-                else if (o.name == "Hurdle" && ++hurdles > 0) Assert.True(Over(o, 0.26f, 0.5f));
-                else if (++items > 0) Assert.True(Over(o, 0.26f, 0.5f) || Over(o, 0, 0.2f));
-            }
+            seen.RemoveWhere(o => !o.activeSelf);
+            foreach (var o in pool.Where(o => o.activeSelf && seen.Add(o)).ToList())
+                Assert.True(++appeared > 0 && Physics2D.OverlapCircle(o.transform.position - Vector3.up * 0.26f, 0.5f, 1 << Scenes.platformLayer));
         }
-        Assert.True(hurdles > 0 && items > 0);
+        Assert.True(appeared > 3);
+
+        // itmSpawner spawns only over ground.
+        var items = Find<itmSpawner>();
+        var spawned = Field<GameObject[]>(items, "_Objs");
+        foreach (var o in spawned) o.SetActive(false);
+        items.transform.position += Vector3.up * 50;
+        items.gameObject.SendMessage("Spawn");
+        Assert.DoesNotContain(spawned, o => o.activeSelf);
+        items.transform.position = EngineHost.sceneObjects.First(o => o.name == "Platform" && o.activeInHierarchy).transform.position;
+        items.gameObject.SendMessage("Spawn");
+        Assert.Contains(spawned, o => o.activeSelf);
 
         // A hurdle that appears over a block hides it.
         var block = EngineHost.sceneObjects.First(o => o.name == "Block" && o.activeInHierarchy);

@@ -19,8 +19,8 @@ namespace UnityEngine
         internal bool visible;
         public bool enabled = true;
         public int sortingOrder;
-        public Material material { get => _material ??= new Material(); set => _material = value; }
-        public Material sharedMaterial { get => material; set => _material = value; }
+        public Material material => _material ??= new Material();
+        public Material sharedMaterial => material;
     }
 
     public class SpriteRenderer : Renderer
@@ -142,7 +142,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
             if (ignore) ignored.Add((layer1, layer2));
             else ignored.Remove((layer1, layer2));

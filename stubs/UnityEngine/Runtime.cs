@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time => (float)now;
         public static float fixedDeltaTime => 0.02f;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
     }
 
     public enum TouchPhase { Began, Moved, Ended }

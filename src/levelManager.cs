@@ -491,9 +491,10 @@ public class levelManager : MonoBehaviour
     {
         _isPaused = true;
         _cnvs.pixelPerfect = true;
-        // Saves the current scale so Resume returns to it; _pauseAU records whether the music was
-        // playing so Resume only unpauses what was paused here.
-        _timeScale = Time.timeScale;
+        // Saves the current scale so Resume returns to it, unless time is already frozen (the ad
+        // menu): zero would then also be what death and the escape restore. _pauseAU records
+        // whether the music was playing so Resume only unpauses what was paused here.
+        if (Time.timeScale > 0) _timeScale = Time.timeScale;
         Time.timeScale = 0.0f;
         Screen.sleepTimeout = SleepTimeout.SystemSetting;
         if (_AUSrc[0].isPlaying) { _AUSrc[0].Pause(); _pauseAU = true; }

@@ -118,8 +118,6 @@ public class sun : MonoBehaviour {
             elapsedTime += Time.deltaTime / 6;
             _sky.color = _sunLight.color = _sprite.color = Color.Lerp(_curSky, Color.black, elapsedTime);
             _sunLight.intensity = Mathf.Lerp(curLight, _sunIntesity, elapsedTime);
-            // Elapsed advances twice per frame, so this fade takes about 3.75 s instead of 6.
-            elapsedTime += Time.deltaTime / 10;
             yield return null;
         }
 

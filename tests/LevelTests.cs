@@ -227,8 +227,11 @@ public class LevelTests : GameTest
         Assert.Equal(0, Level.lives);
         Assert.Contains("ad: rewarded video", output.ToString());
 
+        // Pausing over the frozen offer and resuming must not leave the death frozen too.
         Level.KillPlyr();
         Assert.True(Obj("AdMenu").activeSelf);
+        Run("key escape");
+        Run("key escape");
         Run("click BtnAdReject_Click");
         Wait(3.1f);
         Assert.True(Obj("FinishMenu").activeSelf);
@@ -301,7 +304,7 @@ public class LevelTests : GameTest
         Wait(7);
         Assert.Equal(0, night.color.a);
         SetField(theSun, "_speed", 2f);
-        Wait(12);
+        Wait(14);
         Assert.Equal(1, night.color.a);
         Assert.Equal(0, light.intensity);
         SetField(theSun, "_speed", 2f);

@@ -15,7 +15,7 @@ public class camController : MonoBehaviour
         _myTform = transform;
         // The same camera half-width / 1.4 that levelManager.Start places the spawn point with.
         Camera _cam = GetComponent<Camera>();
-        _lookAheadX = (_cam.orthographicSize * ((float)Screen.width / (float)Screen.height)) / 1.4f;
+        _lookAheadX = (_cam.orthographicSize * ((float)Screen.width / Screen.height)) / 1.4f;
     }
 
     void LateUpdate()

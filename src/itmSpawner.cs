@@ -23,7 +23,7 @@ public class itmSpawner : MonoBehaviour
         _myTransform = transform;
         // Moves the spawner just past the right screen edge: half the visible width (orthographic
         // size times aspect) plus _offset.
-        _myTransform.position += Vector3.right * ((Camera.main.orthographicSize * ((float)Screen.width/(float)Screen.height)) + _offset);
+        _myTransform.position += Vector3.right * ((Camera.main.orthographicSize * ((float)Screen.width/Screen.height)) + _offset);
         // The interval is picked once here, so every later spawn uses the same random period.
         InvokeRepeating("Spawn", Random.Range(_minTime,_maxTime), Random.Range(_minTime,_maxTime));
         StartCoroutine(RandHeight());

@@ -115,7 +115,7 @@ public class levelManager : MonoBehaviour
 
         // Places the spawn effect, and this object, left of centre by the camera half-width
         // divided by 1.4, matching the camera look-ahead used in SpeedCo.
-        _spawnFX.transform.position -= Vector3.right * ((_cam.orthographicSize * ((float)Screen.width / (float)Screen.height)) / 1.4f);
+        _spawnFX.transform.position -= Vector3.right * ((_cam.orthographicSize * ((float)Screen.width / Screen.height)) / 1.4f);
         _myTform.position = _spawnFX.transform.position;
 
 
@@ -315,7 +315,7 @@ public class levelManager : MonoBehaviour
                 // match the new view width.
                 elapsedTime += Time.deltaTime / 3f;
                 _cam.orthographicSize = Mathf.Lerp(camSizeA, camSizeB, elapsedTime);
-                cam._lookAheadX = (_cam.orthographicSize * ((float)Screen.width / (float)Screen.height)) / 1.4f;
+                cam._lookAheadX = (_cam.orthographicSize * ((float)Screen.width / Screen.height)) / 1.4f;
                 yield return null;
             }
 

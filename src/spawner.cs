@@ -31,7 +31,7 @@ public class spawner : MonoBehaviour {
 		_shockAU = _shockFX.GetComponent<AudioSource>();
 		_myTform = transform;
 		// Moves the spawner 10 units beyond the camera's right edge so objects appear off-screen.
-		_myTform.position += Vector3.right * (Camera.main.orthographicSize * ((float)Screen.width / (float)Screen.height) + 10);
+		_myTform.position += Vector3.right * (Camera.main.orthographicSize * ((float)Screen.width / Screen.height) + 10);
 
 		for(int i=0; i < _hrdls.Length; i++) { _hrdls[i].SetActive(false); }
 		for(int i=0; i < _items.Length; i++) { _items[i].SetActive(false); }

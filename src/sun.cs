@@ -64,8 +64,7 @@ public class sun : MonoBehaviour {
 
 	IEnumerator DayTimeCo()
 	{	
-		Color _black = _nightBG.color;
-		float curNightAlpha = _black.a;
+		float curNightAlpha = _nightBG.color.a;
 		float elapsedTime = 0;
 	
 		while(elapsedTime < 1)
@@ -83,8 +82,7 @@ public class sun : MonoBehaviour {
 			ColorHSV _randHSV = new ColorHSV(Random.Range(0f, 360f), 0.5f, 0.5f);
 			Color _color = _randHSV.ToColor();
 			Color _curSky = _sky.color;
-			Color _curAlpha = _sprite.color;
-			float curSunAlpha = _curAlpha.a;
+			float curSunAlpha = _sprite.color.a;
 			float curLight = _sunLight.intensity;
 			elapsedTime = 0;
 			while(elapsedTime < 1)
@@ -121,8 +119,7 @@ public class sun : MonoBehaviour {
             yield return null;
         }
 
-        Color _black = _nightBG.color;
-		float curNightAlpha = _black.a;
+		float curNightAlpha = _nightBG.color.a;
 		elapsedTime = 0;	
 		while(elapsedTime < 1)
 		{

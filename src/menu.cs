@@ -14,7 +14,7 @@ public class menu : MonoBehaviour {
         _canvasGroup = GetComponent<CanvasGroup>();
 
         RectTransform rt =
-        GetComponent<RectTransform>(); rt.offsetMin = rt.offsetMax = new Vector2(0, 0);
+        GetComponent<RectTransform>(); rt.offsetMin = rt.offsetMax = Vector2.zero;
         
     }
 

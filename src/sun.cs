@@ -25,7 +25,7 @@ public class sun : MonoBehaviour {
 		_trgt = _sunLight.GetComponent<Transform>();
 		_myTform = transform;
 		// Sun starts at the screen's bottom-left corner, keeping its own depth.
-		Vector3 _pos = Camera.main.ScreenToWorldPoint (new Vector3(0, 0, 0));
+		Vector3 _pos = Camera.main.ScreenToWorldPoint (Vector3.zero);
 		_pos.z = _myTform.position.z;
 		_myTform.position = _pos;
 		InvokeRepeating("Weather", Random.Range(90f, 180f), Random.Range(90f, 180f));

@@ -28,7 +28,7 @@ public class textFX : MonoBehaviour {
 
 	void Deactivate()
 	{
-		_myRect.localScale = new Vector3(1, 1, 1);
+		_myRect.localScale = Vector3.one;
 		CancelInvoke();
 		enabled = false;
 	}
